@@ -95,6 +95,8 @@ public class BuildingGridDetector : MonoBehaviour
 		{
 			return;
 		}
+		gridX = ClampToGrid(x);
+		gridY = ClampToGrid(y);
 
 		// A cell with a building hides the preview and marks the placement invalid.
 		if (DetectBuilding(x, y))

@@ -75,7 +75,7 @@ public class Enemy : MonoBehaviour, Enemies.Damage.IDamageReceiver
 	public void Attack(DamageData damage)
 	{
 		_health -= damage.amount;
-		if (_health <= 0)
+		if (_health <= 0 && _health + damage.amount > 0)
 		{
 			_gameState.Money += enemyData.moneyRewardOnKill;
 			Kill(false);

@@ -50,6 +50,7 @@ public class EnemyMover : MonoBehaviour
 			/**
              * Enemies will vanish after they reached the end of the target point list
              */
+			_currentTargetPoint = path.positions.Length - 1;
 			GetComponent<Enemy>().Kill(true);
 		}
 		return;

@@ -25,6 +25,7 @@ public class EnemySpawner : MonoBehaviour
 
 	public void StartWave(int waveIndex)
 	{
+		_nextSpawn = 0;
 		StartCoroutine(SpawnEnemy());
 	}
 
@@ -34,7 +35,6 @@ public class EnemySpawner : MonoBehaviour
 	private IEnumerator SpawnEnemy()
 	{
 		yield return new WaitForSeconds(Random.Range(minWait, maxWait));
-		// _nextSpawn is never reset, so a second StartWave would index past the list.
 		Instantiate(wave.enemies[_nextSpawn], transform.position, Quaternion.identity);
 		_nextSpawn++;
 		if (_nextSpawn < wave.enemies.Count)

@@ -15,6 +15,12 @@ public class WaveScheduler : MonoBehaviour
         modificationData.Reset();
     }
 
+    private void Start()
+    {
+        // The prep for the first wave comes at load.
+        AnnounceNextWave();
+    }
+
     public void AnnounceNextWave()
     {
         BuildingControl.Instance.StopBuildingPlacement();

@@ -58,10 +58,11 @@ namespace Projectile
 
         private void Update()
         {
-            // Destroy is deferred, so the rest of this Update still runs this frame.
+            // Destroy is deferred, so the rest of this Update must not run this frame.
             if (data.remainingHits <= 0 || data.damage <= 0 || transform.position.y < -5)
             {
                 Destroy(gameObject);
+                return;
             }
             if (currentTarget)
             {
