@@ -190,7 +190,6 @@ public class GameTests : IDisposable
 	[Fact]
 	public void Fight_ASplashHitsEveryEnemyWithinItsRadiusAndNoneOutside()
 	{
-		GameState.Instance.Money = 1000;
 		Play("start", "build 1", At(-3.5f, -0.5f), "click", "cancel");
 		Dictionary<Enemy, int> before = null;
 		Until(() =>
