@@ -62,6 +62,11 @@ public class GameTests : IDisposable
 		return true;
 	}
 
+	/// <summary>
+	/// Starts wave 1 and builds an archer beside the path at (-4.5, 0.5), then ends placement.
+	/// </summary>
+	private static void BuildArcher() => Play("start", "build 0", At(-4.5f, 0.5f), "click", "cancel");
+
 	private List<Enemy> Seen(string type, int wave) => seen.Where(e => e.enemyData.name == type && e.Wave == wave).ToList();
 	private static int Full(Enemy e) => e.enemyData.GetHealth(e.Wave) + e.enemyData.GetArmor(e.Wave);
 
@@ -172,7 +177,7 @@ public class GameTests : IDisposable
 	[Fact]
 	public void Fight_AHomingShotHitsOnceAndAKillPaysOnce()
 	{
-		Play("start", "build 0", At(-4.5f, 0.5f), "click", "cancel");
+		BuildArcher();
 		Until(() => Alive.Any(e => e.Health > 0 && e.Health < Full(e)));
 		Enemy hit = Alive.First(e => e.Health > 0 && e.Health < Full(e));
 		Assert.Equal(Full(hit) - 10, hit.Health);
@@ -215,7 +220,8 @@ public class GameTests : IDisposable
 	[Fact]
 	public void Select_AClickOnATowerShowsItsStatsAndElsewhereClosesThem()
 	{
-		Play("start", "build 0", At(-4.5f, 0.5f), "click", "cancel", "click");
+		BuildArcher();
+		Play("click");
 		Assert.True(Scene.StatPanel.activeInHierarchy);
 		Assert.Equal("Archer", Scene.StatTitle.text);
 		Assert.Equal("Level 1 Schaden 10 Reichweite 4 Feuerrate 1",
@@ -284,7 +290,8 @@ public class GameTests : IDisposable
 	[Fact]
 	public void Rules_StopDisplayClosesOnlyTheStateShownOrAll()
 	{
-		Play("start", "build 0", At(-4.5f, 0.5f), "click", "cancel", "click");
+		BuildArcher();
+		Play("click");
 		TowerStat.Instance.StopDisplay(TowerStat.DisplayState.Data);
 		Assert.True(Scene.StatPanel.activeInHierarchy);
 		TowerStat.Instance.StopDisplay(TowerStat.DisplayState.Instance);
