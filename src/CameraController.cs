@@ -100,9 +100,9 @@ public class CameraController : MonoBehaviour
 
 		zoomDist = Mathf.SmoothDamp(zoomDist, zoomDistDesired, ref zoomDistVel, zoomSmoothTime);
 
-		// Offset along zoomTransform's own forward, so a positive distance moves it the way it
-		// faces.
-		zoomTransform.localPosition = zoomTransform.forward * zoomDist;
+		// Offset along zoomTransform's own forward, in its parent's space, so a positive distance
+		// moves it the way it faces.
+		zoomTransform.localPosition = zoomTransform.localRotation * Vector3.forward * zoomDist;
 	}
 
 

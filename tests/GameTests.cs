@@ -240,6 +240,14 @@ public class GameTests : IDisposable
 		Assert.Equal(-5, Scene.Camera.transform.position.x, 3);
 		Play("mouse 640 360", "wheel 1", "wheel 1", "wheel 1", "wheel 1", "wait 3");
 		Assert.Equal(start.y - 6, Scene.Camera.transform.position.y, 2);
+
+		// A turned rig: the camera still zooms the way it faces, here straight down.
+		Transform rig = Scene.Camera.transform.parent;
+		rig.rotation = Quaternion.Euler(90, 0, 0);
+		Scene.Camera.transform.localRotation = Quaternion.identity;
+		Play("wheel -1", "wait 3");
+		Assert.Equal(rig.position.z, Scene.Camera.transform.position.z, 2);
+		Assert.Equal(start.y - 4, Scene.Camera.transform.position.y, 2);
 	}
 
 	[Fact]
