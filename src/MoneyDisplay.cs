@@ -8,6 +8,6 @@ public class MoneyDisplay : MonoBehaviour
     private void Update()
     {
         // Rebuilt every frame, so money changes show without any event.
-        text.text = GameState.Instance.Money.ToString() + "$";
+        text.text = GameState.Instance.Money.ToString() + GameState.MONEY_SYMBOL;
     }
 }

@@ -13,7 +13,7 @@ public class TowerBuildBtn : MonoBehaviour
     
     private void Start()
     {
-        price.text = tower.Price.ToString() + "$";
+        price.text = tower.Price.ToString() + GameState.MONEY_SYMBOL;
         if (tower.Icon != null)
         {
             var gameObject = Instantiate(tower.Icon.gameObject, this.transform);
