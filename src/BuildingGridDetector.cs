@@ -148,8 +148,7 @@ public class BuildingGridDetector : MonoBehaviour
 	/// </summary>
 	private bool DetectBuilding(float gx, float gy)
 	{
-		bool hit = Physics.Raycast(BuildingRayOrigin(gx, gy, -10), Vector3.up, out RaycastHit info, 100, buildingMask.value);
-		return hit;
+		return Physics.Raycast(BuildingRayOrigin(gx, gy, -10), Vector3.up, out _, 100, buildingMask.value);
 	}
 
 	public void StopPreviewDisplay()
@@ -178,8 +177,7 @@ public class BuildingGridDetector : MonoBehaviour
 
 	private void MovePreviewDisplay(float gx, float gy)
 	{
-		Vector3 pos = GetBuildingOrigin(gx, gy);
-		Preview.transform.position = pos;
+		Preview.transform.position = GetBuildingOrigin(gx, gy);
 	}
 
 	/// <summary>

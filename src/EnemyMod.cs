@@ -28,8 +28,7 @@ public class EnemyMod : MonoBehaviour
 
             // Icon and count text go into totalContainer in pairs, keeping icon i beside text i.
             Instantiate(enemy.Icon, totalContainer);
-            TextMeshProUGUI baseText = Instantiate(textPrefab, totalContainer).GetComponent<TextMeshProUGUI>();
-            baseTexts[i] = baseText;
+            baseTexts[i] = Instantiate(textPrefab, totalContainer);
         }
     }
 

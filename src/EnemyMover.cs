@@ -53,7 +53,6 @@ public class EnemyMover : MonoBehaviour
 			_currentTargetPoint = path.positions.Length - 1;
 			GetComponent<Enemy>().Kill(true);
 		}
-		return;
 	}
 
 	#region Path Progress
