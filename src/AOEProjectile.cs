@@ -46,7 +46,7 @@ public class AOEProjectile : MonoBehaviour, Projectile.IProjectile
 		{
 			// Every collider is hit separately, so an enemy with several colliders on the Target
 			// layer takes damage more than once.
-			_cache[i].GetComponentInParent<Enemies.Damage.IDamageReceiver>().Attack(new DamageData { amount = data.AttackDamage, indirectSource = tower, source = gameObject });
+			_cache[i].GetComponentInParent<IDamageReceiver>().Attack(new DamageData { amount = data.AttackDamage, indirectSource = tower, source = gameObject });
 		}
 	}
 }

@@ -2,7 +2,7 @@ using Enemies.Damage;
 using UnityEngine;
 
 [RequireComponent(typeof(EnemyMover))]
-public class Enemy : MonoBehaviour, Enemies.Damage.IDamageReceiver
+public class Enemy : MonoBehaviour, IDamageReceiver
 {
 	public EnemyData enemyData;
 
