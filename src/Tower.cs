@@ -32,7 +32,7 @@ public class Tower : MonoBehaviour
 
 	public int Level => level;
 	public float Range => data.AttackRange;
-	public float FireRate => data.AttackCooldown;
+	public float AttackCooldown => data.AttackCooldown;
 	public float Damage => data.AttackDamage;
 
 	private int level = 1;

@@ -49,7 +49,7 @@ public class TowerStatGrid : MonoBehaviour
         this.components[(int)TowerStatDisplay.Level].value.text = $"{tower.Level}";
         this.components[(int)TowerStatDisplay.Damage].value.text = $"{Mathf.RoundToInt(tower.Damage)}";
         this.components[(int)TowerStatDisplay.Range].value.text = $"{Mathf.RoundToInt(tower.Range)}";
-        this.components[(int)TowerStatDisplay.Cooldown].value.text = $"{Mathf.RoundToInt(tower.FireRate)}";
+        this.components[(int)TowerStatDisplay.Cooldown].value.text = $"{Mathf.RoundToInt(tower.AttackCooldown)}";
     }
 
     private RowComponents CreateRow(string label, string value)
