@@ -16,11 +16,11 @@ public class TowerBuildBtn : MonoBehaviour
         price.text = tower.Price.ToString() + GameState.MONEY_SYMBOL;
         if (tower.Icon != null)
         {
-            var gameObject = Instantiate(tower.Icon.gameObject, this.transform);
-            gameObject.transform.SetSiblingIndex(0);
+            var icon = Instantiate(tower.Icon.gameObject, this.transform);
+            icon.transform.SetSiblingIndex(0);
             // The spawned icon becomes the button's tint target; without a SkeletonGraphic the
             // button's own Graphic is used.
-            button.targetGraphic = gameObject.GetComponentInChildren<SkeletonGraphic>();
+            button.targetGraphic = icon.GetComponentInChildren<SkeletonGraphic>();
             if (button.targetGraphic == null)
             {
                 UseFallbackImage();
