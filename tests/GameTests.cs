@@ -245,9 +245,10 @@ public class GameTests : IDisposable
 		Transform rig = Scene.Camera.transform.parent;
 		rig.rotation = Quaternion.Euler(90, 0, 0);
 		Scene.Camera.transform.localRotation = Quaternion.identity;
-		Play("wheel -1", "wait 3");
+		// The wave may end meanwhile, and its prep would freeze the camera.
+		Play("wheel -1");
+		Until(() => KeepWavesComing() && MathF.Abs(Scene.Camera.transform.position.y - (start.y - 4)) < 0.005f);
 		Assert.Equal(rig.position.z, Scene.Camera.transform.position.z, 2);
-		Assert.Equal(start.y - 4, Scene.Camera.transform.position.y, 2);
 	}
 
 	[Fact]
