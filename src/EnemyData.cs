@@ -3,8 +3,8 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "EnemyData", menuName = "Assets/Enemy Data")]
 public class EnemyData : ScriptableObject
 {
-	[field: Header("Attributes")]
-	[field: Range(1, 5)]
+	[Header("Attributes")]
+	[Range(1, 5)]
 	public float moveSpeed = 2f;
 	public int price = 100;
 	public int damageOnGoal = 10;

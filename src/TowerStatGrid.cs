@@ -5,7 +5,7 @@ using TMPro;
 public class TowerStatGrid : MonoBehaviour
 {
     /// <summary>
-    /// Values index components; the order must match the CreateRow calls in Awake.
+    /// Values index components, in the order Awake creates the rows.
     /// </summary>
     private enum TowerStatDisplay { Level, Damage, Range, Cooldown }
 
@@ -28,17 +28,17 @@ public class TowerStatGrid : MonoBehaviour
     {
         // Each row adds a label, labelSpacers spacers, a value and a change cell, so rows line up
         // only with labelSpacers + 3 grid columns, e.g. 4 with one spacer.
-        this.components[0] = CreateRow("Level", "-1");
-        this.components[1] = CreateRow("Schaden", "-1");
-        this.components[2] = CreateRow("Reichweite", "-1");
-        this.components[3] = CreateRow("Feuerrate", "-1");
+        this.components[(int)TowerStatDisplay.Level] = CreateRow("Level", "-1");
+        this.components[(int)TowerStatDisplay.Damage] = CreateRow("Schaden", "-1");
+        this.components[(int)TowerStatDisplay.Range] = CreateRow("Reichweite", "-1");
+        this.components[(int)TowerStatDisplay.Cooldown] = CreateRow("Feuerrate", "-1");
     }
 
     public void DisplayData(TowerData data)
     {
         // A tower not yet built has no level, so the placeholder -1 is shown.
         this.components[(int)TowerStatDisplay.Level].value.text = "-1";
-        this.components[(int)TowerStatDisplay.Damage].value.text = $"{Mathf.RoundToInt(data.AttackDamage)}";
+        this.components[(int)TowerStatDisplay.Damage].value.text = $"{data.AttackDamage}";
         this.components[(int)TowerStatDisplay.Range].value.text = $"{Mathf.RoundToInt(data.AttackRange)}";
         // Values are rounded to whole numbers, e.g. a 0.4 cooldown displays as 0.
         this.components[(int)TowerStatDisplay.Cooldown].value.text = $"{Mathf.RoundToInt(data.AttackCooldown)}";
