@@ -249,6 +249,7 @@ public class GameTests : IDisposable
 		Play("wheel -1");
 		Until(() => KeepWavesComing() && MathF.Abs(Scene.Camera.transform.position.y - (start.y - 4)) < 0.005f);
 		Assert.Equal(rig.position.z, Scene.Camera.transform.position.z, 2);
+		Assert.Equal(start.y - 4, Scene.Camera.transform.position.y, 2);
 	}
 
 	[Fact]
