@@ -247,7 +247,7 @@ public class GameTests : IDisposable
 		Scene.Camera.transform.localRotation = Quaternion.identity;
 		// The wave may end meanwhile, and its prep would freeze the camera.
 		Play("wheel -1");
-		Until(() => KeepWavesComing() && MathF.Abs(Scene.Camera.transform.position.y - (start.y - 4)) < 0.005f);
+		Until(() => KeepWavesComing() && MathF.Abs(Scene.Camera.transform.position.y - (start.y - 4)) < 0.0001f);
 		Assert.Equal(rig.position.z, Scene.Camera.transform.position.z, 2);
 		Assert.Equal(start.y - 4, Scene.Camera.transform.position.y, 2);
 	}
